@@ -30,6 +30,7 @@ namespace UpdateDldExe
             set
             {
                 _putanjaServer = value;
+                _datumNaServeru = null;
                 OnPropertyChanged("PutanjaServer");
             }
         }
@@ -40,6 +41,7 @@ namespace UpdateDldExe
             set
             {
                 _putanjaLokal = value;
+                _datumLokalno = null;
                 OnPropertyChanged("PutanjaLokal");
             }
         }

@@ -56,7 +56,8 @@ namespace UpdateDldExe
         {
             try
             {
-                _updater.Kopiraj();
+                if (!_updater.Kopiraj())
+                    throw _updater.Greska;
                 lblInfo.Text = "Kopiranje uspešno završeno";
                 MessageBox.Show(lblInfo.Text, @"Studio DLD", MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
                 this.Close();
@@ -80,6 +81,11 @@ namespace UpdateDldExe
                 this.Hide();
                 ShowDialog();
             }
+        }
+
+        private void textBox_Validated(object sender, EventArgs e)
+        {
+            dldUpdateBindingSource.ResetBindings(false);
         }
 
         private void btnKopiraj_Enter(object sender, EventArgs e)
@@ -246,6 +252,7 @@ namespace UpdateDldExe
             this.textBox2.Name = "textBox2";
             this.textBox2.Size = new System.Drawing.Size(319, 20);
             this.textBox2.TabIndex = 3;
+            this.textBox2.Validated += new System.EventHandler(this.textBox_Validated);
             // 
             // label2
             // 
@@ -263,6 +270,7 @@ namespace UpdateDldExe
             this.textBox1.Name = "textBox1";
             this.textBox1.Size = new System.Drawing.Size(317, 20);
             this.textBox1.TabIndex = 1;
+            this.textBox1.Validated += new System.EventHandler(this.textBox_Validated);
             // 
             // label1
             // 

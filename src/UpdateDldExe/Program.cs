@@ -13,7 +13,7 @@ namespace UpdateDldExe
         {
             Application.EnableVisualStyles();
             Application.SetCompatibleTextRenderingDefault(false);
-            Application.Run(new FormKopiraj());
+            new FormKopiraj().ShowDialog();
         }
     }
 }
