@@ -119,10 +119,10 @@ namespace UpdateDldExe
         private void InitializeComponent()
         {
             this.components = new System.ComponentModel.Container();
-            System.Windows.Forms.Label verzijaTekuceLabel;
-            System.Windows.Forms.Label verzijaNovaLabel;
-            System.Windows.Forms.Label datumLabel;
-            System.Windows.Forms.Label datumLabel1;
+            System.Windows.Forms.Label verzijaLokalnoLabel;
+            System.Windows.Forms.Label verzijaNaServeruLabel;
+            System.Windows.Forms.Label datumNaServeruLabel;
+            System.Windows.Forms.Label datumLokalnoLabel;
             this.groupBox1 = new System.Windows.Forms.GroupBox();
             this.datumLokalnoLabel1 = new System.Windows.Forms.Label();
             this.dldUpdateBindingSource = new System.Windows.Forms.BindingSource(this.components);
@@ -138,62 +138,62 @@ namespace UpdateDldExe
             this.btnKopiraj = new System.Windows.Forms.Button();
             this.pictureBox1 = new System.Windows.Forms.PictureBox();
             this.toolTip1 = new System.Windows.Forms.ToolTip(this.components);
-            verzijaTekuceLabel = new System.Windows.Forms.Label();
-            verzijaNovaLabel = new System.Windows.Forms.Label();
-            datumLabel = new System.Windows.Forms.Label();
-            datumLabel1 = new System.Windows.Forms.Label();
+            verzijaLokalnoLabel = new System.Windows.Forms.Label();
+            verzijaNaServeruLabel = new System.Windows.Forms.Label();
+            datumNaServeruLabel = new System.Windows.Forms.Label();
+            datumLokalnoLabel = new System.Windows.Forms.Label();
             this.groupBox1.SuspendLayout();
             ((System.ComponentModel.ISupportInitialize)(this.dldUpdateBindingSource)).BeginInit();
             ((System.ComponentModel.ISupportInitialize)(this.pictureBox1)).BeginInit();
             this.SuspendLayout();
             // 
-            // verzijaTekuceLabel
+            // verzijaLokalnoLabel
             // 
-            verzijaTekuceLabel.AutoSize = true;
-            verzijaTekuceLabel.Location = new System.Drawing.Point(348, 114);
-            verzijaTekuceLabel.Name = "verzijaLokalnoLabel";
-            verzijaTekuceLabel.Size = new System.Drawing.Size(82, 13);
-            verzijaTekuceLabel.TabIndex = 4;
-            verzijaTekuceLabel.Text = "Verzija Lokalno:";
+            verzijaLokalnoLabel.AutoSize = true;
+            verzijaLokalnoLabel.Location = new System.Drawing.Point(348, 114);
+            verzijaLokalnoLabel.Name = "verzijaLokalnoLabel";
+            verzijaLokalnoLabel.Size = new System.Drawing.Size(82, 13);
+            verzijaLokalnoLabel.TabIndex = 4;
+            verzijaLokalnoLabel.Text = "Verzija Lokalno:";
             // 
-            // verzijaNovaLabel
+            // verzijaNaServeruLabel
             // 
-            verzijaNovaLabel.AutoSize = true;
-            verzijaNovaLabel.Location = new System.Drawing.Point(332, 48);
-            verzijaNovaLabel.Name = "verzijaNaServeruLabel";
-            verzijaNovaLabel.Size = new System.Drawing.Size(98, 13);
-            verzijaNovaLabel.TabIndex = 6;
-            verzijaNovaLabel.Text = "Verzija Na Serveru:";
+            verzijaNaServeruLabel.AutoSize = true;
+            verzijaNaServeruLabel.Location = new System.Drawing.Point(332, 48);
+            verzijaNaServeruLabel.Name = "verzijaNaServeruLabel";
+            verzijaNaServeruLabel.Size = new System.Drawing.Size(98, 13);
+            verzijaNaServeruLabel.TabIndex = 6;
+            verzijaNaServeruLabel.Text = "Verzija Na Serveru:";
             // 
-            // datumLabel
+            // datumNaServeruLabel
             // 
-            datumLabel.AutoSize = true;
-            datumLabel.Location = new System.Drawing.Point(332, 71);
-            datumLabel.Name = "datumNaServeruLabel";
-            datumLabel.Size = new System.Drawing.Size(98, 13);
-            datumLabel.TabIndex = 8;
-            datumLabel.Text = "Datum Na Serveru:";
+            datumNaServeruLabel.AutoSize = true;
+            datumNaServeruLabel.Location = new System.Drawing.Point(332, 71);
+            datumNaServeruLabel.Name = "datumNaServeruLabel";
+            datumNaServeruLabel.Size = new System.Drawing.Size(98, 13);
+            datumNaServeruLabel.TabIndex = 8;
+            datumNaServeruLabel.Text = "Datum Na Serveru:";
             // 
-            // datumLabel1
+            // datumLokalnoLabel
             // 
-            datumLabel1.AutoSize = true;
-            datumLabel1.Location = new System.Drawing.Point(348, 136);
-            datumLabel1.Name = "datumLokalnoLabel";
-            datumLabel1.Size = new System.Drawing.Size(82, 13);
-            datumLabel1.TabIndex = 10;
-            datumLabel1.Text = "Datum Lokalno:";
+            datumLokalnoLabel.AutoSize = true;
+            datumLokalnoLabel.Location = new System.Drawing.Point(348, 136);
+            datumLokalnoLabel.Name = "datumLokalnoLabel";
+            datumLokalnoLabel.Size = new System.Drawing.Size(82, 13);
+            datumLokalnoLabel.TabIndex = 10;
+            datumLokalnoLabel.Text = "Datum Lokalno:";
             // 
             // groupBox1
             // 
             this.groupBox1.Anchor = ((System.Windows.Forms.AnchorStyles)(((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Left)
                         | System.Windows.Forms.AnchorStyles.Right)));
-            this.groupBox1.Controls.Add(datumLabel1);
+            this.groupBox1.Controls.Add(datumLokalnoLabel);
             this.groupBox1.Controls.Add(this.datumLokalnoLabel1);
-            this.groupBox1.Controls.Add(datumLabel);
+            this.groupBox1.Controls.Add(datumNaServeruLabel);
             this.groupBox1.Controls.Add(this.datumNaServeruLabel1);
-            this.groupBox1.Controls.Add(verzijaNovaLabel);
+            this.groupBox1.Controls.Add(verzijaNaServeruLabel);
             this.groupBox1.Controls.Add(this.verzijaNaServeruLabel1);
-            this.groupBox1.Controls.Add(verzijaTekuceLabel);
+            this.groupBox1.Controls.Add(verzijaLokalnoLabel);
             this.groupBox1.Controls.Add(this.verzijaLokalnoLabel1);
             this.groupBox1.Controls.Add(this.textBox2);
             this.groupBox1.Controls.Add(this.label2);
