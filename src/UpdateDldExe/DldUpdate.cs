@@ -213,12 +213,12 @@ namespace UpdateDldExe
         {
             if (prg.ToLower().Contains(".exe"))
                 prg = prg.Substring(0, prg.Length - 4);
-            var flag = false;
+            var pokrenut = false;
             var processes = Process.GetProcessesByName(prg);
             foreach (var process in processes)
-                flag = !process.HasExited;
+                pokrenut = !process.HasExited;
 
-            return flag;
+            return pokrenut;
         }
 
         private void WriteToLogFile(string fileName, string tekst)
