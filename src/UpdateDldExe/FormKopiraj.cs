@@ -40,9 +40,8 @@ namespace UpdateDldExe
 
         private void Updater_DozvolaKopiranjaChanged(object sender, EventArgs e)
         {
-            if (sender is DldUpdate)
+            if (sender is DldUpdate updater)
             {
-                var updater = sender as DldUpdate;
                 btnKopiraj.Enabled = updater.IspravnePutanje;
             }
         }
